@@ -1,0 +1,344 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using SQLite;
+using Xamarin.Forms;
+using TELSALIA;
+using Loteria.Interfaces;
+
+namespace Loteria.Database
+{
+    /// <summary>
+    /// Lazily created single database handle for saved boards and their card placements, plus an
+    /// in-memory copy of all boards.
+    /// </summary>
+    class GameDatabase
+    {
+        private static GameDatabase singletonInstance = null;
+        private SQLiteAsyncConnection databaseAsync;
+        private bool initalized = false;
+
+        /// <summary>
+        /// Keyed by board Id. It is read only while playCardCacheValid is true. Only
+        /// GetPlayTabletList sets the flag; SavePlayTablet and DeletePlayTablet(int) clear it.
+        /// </summary>
+        private Dictionary<int, PlayTablet> playCardCache;
+        private bool playCardCacheValid;
+
+        /// <summary>
+        /// Created on first access. If creation throws, the error is logged, null is returned and
+        /// the next access tries again.
+        /// </summary>
+        public static GameDatabase DB
+        {
+            get
+            {
+                if (GameDatabase.singletonInstance == null)
+                {
+                    try
+                    {
+                        IFileHelper fileHelper = DependencyService.Get<IFileHelper>();
+                        bool isNew = false;
+                        string dbPath = fileHelper.GetLocalFilePath("GameSQLite.db3");
+                        if (!File.Exists(dbPath))
+                        {
+                            isNew = true;
+                        }
+                        singletonInstance = new GameDatabase(dbPath);
+                    }
+                    catch (Exception e)
+                    {
+                        Logger.Track_App_Exception(e.Message, false);
+                    }
+                }
+                return GameDatabase.singletonInstance;
+            }
+        }
+
+        /// <summary>
+        /// The second argument stores DateTime values as ticks. Table creation blocks on the async
+        /// calls and leaves existing tables in place. initalized stays false if it fails.
+        /// </summary>
+        private GameDatabase(string dbPath)
+        {
+            try
+            {
+                databaseAsync = new SQLiteAsyncConnection(dbPath, true);
+
+                databaseAsync.CreateTableAsync<PlayTablet>().Wait();
+                databaseAsync.CreateTableAsync<PlayTablet_PlayCard>().Wait();
+                initalized = true;
+            }
+            catch (AggregateException e)
+            {
+                Logger.Track_App_Exception(e.GetBaseException().Message + " | " + e.StackTrace, false);
+            }
+            catch (ObjectDisposedException ode)
+            {
+                Logger.Track_App_Exception(ode.Message + " | " + ode.StackTrace, false);
+            }
+        }
+
+        /// <summary>
+        /// While the cache is valid this returns a copy, so callers can change it without touching
+        /// the cache. Otherwise it reads the board and its cards from the database. Any failure,
+        /// including an unknown id, is logged and gives null.
+        /// </summary>
+        public PlayTablet GetPlayTablet(int id)
+        {
+            try
+            {
+                if (playCardCacheValid)
+                {
+                    return ClonePlayCard(playCardCache[id]);
+                }
+                var task = databaseAsync.Table<PlayTablet>().Where(i => i.Id == id).FirstAsync();
+                if (task != null)
+                {
+                    PlayTablet retVal = task.Result;
+                    if (retVal != null)
+                    {
+                        // Sorting by CardPos makes the CardList index follow the board position.
+                        var task2 = databaseAsync.Table<PlayTablet_PlayCard>().Where(i => i.TabletId == id).OrderBy(i => i.CardPos);
+                        if (task2 != null)
+                        {
+                            var result2 = task2.ToListAsync().Result;
+                            if (result2 != null)
+                            {
+                                retVal.CardList = result2;
+                                return retVal;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (AggregateException agg)
+            {
+                Logger.Track_App_Exception(agg.InnerException.Message, false);
+            }
+            catch (Exception e)
+            {
+                Logger.Track_App_Exception(e.Message, false);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The cards are new objects with the same ids, so edits to the clone do not reach cached
+        /// entries.
+        /// </summary>
+        protected PlayTablet ClonePlayCard(PlayTablet tablet)
+        {
+            List<PlayTablet_PlayCard> cardsCopy = new List<PlayTablet_PlayCard>();
+            foreach (PlayTablet_PlayCard playCard in tablet.CardList)
+            {
+                PlayTablet_PlayCard newPlayCard = new PlayTablet_PlayCard(
+                        playCard.Id,
+                        playCard.TabletId,
+                        playCard.CardId,
+                        playCard.CardPos
+                    );
+                cardsCopy.Add(newPlayCard);
+            }
+
+            PlayTablet clonedTablet = new PlayTablet(tablet.Id, cardsCopy);
+            return clonedTablet;
+        }
+
+        public void PreloadPlayTabletList()
+        {
+            if (playCardCacheValid == false)
+            {
+                try
+                {
+                    var task = databaseAsync.Table<PlayTablet>().ToListAsync();
+                }
+                catch (Exception e)
+                {
+                    Logger.Track_App_Exception(e.Message, false);
+                }
+            } 
+        }
+
+        /// <summary>
+        /// Loads every board with its cards once and serves later calls from the cache. Each call
+        /// returns a new list, but the PlayTablet objects in it are the cached ones. Returns null
+        /// on failure.
+        /// </summary>
+        public List<PlayTablet> GetPlayTabletList()
+        {
+            if (playCardCacheValid == false)
+            {
+                try
+                {
+                    var playCards = databaseAsync.Table<PlayTablet>().ToListAsync().Result;
+
+                    foreach (PlayTablet tablet in playCards)
+                    {
+                        var task2 = databaseAsync.Table<PlayTablet_PlayCard>().Where(i => i.TabletId == tablet.Id).OrderBy(i => i.CardPos);
+                        if (task2 != null)
+                        {
+                            var result2 = task2.ToListAsync().Result;
+                            if (result2 != null)
+                            {
+                                tablet.CardList = result2;
+                            }
+                        }
+                    }
+
+                    // Id is the primary key, so ToDictionary meets no duplicate keys.
+                    playCardCache = playCards.ToDictionary(p => p.Id);
+                    playCardCacheValid = true;
+
+                }
+                catch (Exception e)
+                {
+                    Logger.Track_App_Exception(e.Message, false);
+                    return null;
+                }
+            }
+            return playCardCache.Values.ToList();
+        }
+
+        /// <summary>
+        /// Id 0 marks an unsaved board and its rows are inserted. Any other Id updates the rows in
+        /// place, and cards are matched by their own Id. A null tablet does nothing.
+        /// </summary>
+        public void SavePlayTablet(PlayTablet tablet)
+        {
+            try
+            {
+                
+                if (tablet != null)
+                {
+                    if (tablet.Id == 0)
+                    {
+                        var task = databaseAsync.InsertAsync(tablet).Result;
+                        foreach (PlayTablet_PlayCard playCard in tablet.CardList)
+                        {
+                            // This must follow the board insert, which fills in the auto-increment
+                            // Id; before it, tablet.Id is still 0.
+                            playCard.TabletId = tablet.Id;
+                            var task2 = databaseAsync.InsertAsync(playCard).Result;
+                        }
+                    }
+                    else
+                    {
+                        databaseAsync.UpdateAsync(tablet);
+                        foreach (PlayTablet_PlayCard playCard in tablet.CardList)
+                        {
+                            var result = databaseAsync.UpdateAsync(playCard).Result;
+                        }
+                    }
+                    // The next GetPlayTabletList reloads from the database.
+                    playCardCacheValid = false;
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.Track_App_Exception(e.Message, false);
+            }
+        }
+
+        public void DeletePlayTablet(PlayTablet tablet)
+        {
+            try
+            {
+                databaseAsync.DeleteAsync(tablet);
+                foreach (PlayTablet_PlayCard tabletCard in tablet.CardList)
+                {
+                    databaseAsync.DeleteAsync(tabletCard);
+                }
+            }
+            catch (Exception e)
+            {
+                Logger.Track_App_Exception(e.Message, false);
+            }
+        }
+
+        /// <summary>
+        /// Removes the board row and all of its card rows by id, then invalidates the cache.
+        /// </summary>
+        public void DeletePlayTablet(int tabletId)
+        {
+            try
+            {
+                databaseAsync.ExecuteAsync(string.Format("DELETE FROM PlayTablet WHERE Id = {0}", tabletId));
+                databaseAsync.ExecuteAsync(string.Format("DELETE FROM PlayTablet_PlayCard WHERE TabletId = {0}", tabletId));
+                playCardCacheValid = false;
+            }
+            catch (Exception e)
+            {
+                Logger.Track_App_Exception(e.Message, false);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Board row. CardList is not a column; its cards live in PlayTablet_PlayCard and are linked by
+    /// TabletId.
+    /// </summary>
+    public class PlayTablet
+    {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+
+        [Ignore]
+        public List<PlayTablet_PlayCard> CardList { get; set; }
+
+        public DateTime Created { get; set; }
+
+        public PlayTablet() {}
+
+        public PlayTablet(int id, List<PlayTablet_PlayCard> cards)
+        {
+            this.Id = id;
+            this.CardList = cards;
+        }
+
+        /// <summary>
+        /// Builds a board from views and stamps Created with local time. Passing id 0 makes
+        /// SavePlayTablet insert it.
+        /// </summary>
+        public PlayTablet(int id, List<Loteria.Views.Card> cards)
+        {
+            this.Id = id;
+            LoadCards(cards);
+            Created = DateTime.Now;
+        }
+
+        public void LoadCards(List<Loteria.Views.Card> cards)
+        {
+            CardList = new List<PlayTablet_PlayCard>();
+            for (int i = 0; i < cards.Count; ++i)
+            {
+                PlayTablet_PlayCard playCard = cards[i].GetPlayCard();
+                CardList.Add(playCard);
+            }
+        }
+    }
+
+    /// <summary>
+    /// One card on a board: CardId names the card and CardPos its slot. The TabletId index is
+    /// non-unique because a board holds many cards.
+    /// </summary>
+    public class PlayTablet_PlayCard
+    {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        [Indexed(Name = "TabletId", Unique = false)]
+        public int TabletId { get; set; }
+        public int CardId { get; set; }
+        public int CardPos { get; set; }
+
+        public PlayTablet_PlayCard() {}
+        public PlayTablet_PlayCard(int primaryId, int tabletId, int cardId, int cardPos)
+        {
+            this.Id = primaryId;
+            this.TabletId = tabletId;
+            this.CardId = cardId;
+            this.CardPos = cardPos;
+        }
+    }
+}
