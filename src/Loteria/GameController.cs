@@ -249,6 +249,7 @@ namespace Loteria
 
             for(int i=1;i<=54;i++)
             {
+                results.Add(GetCardFilename(i));
             }
 
             return results;

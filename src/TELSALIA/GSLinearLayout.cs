@@ -56,9 +56,8 @@ namespace TELSALIA
         /// <param name="index">Index.</param>
         public void AddChild (GSBlock elem, int index)
         {
-            // The index must be between 0 and Count, otherwise List.Insert throws
-            // ArgumentOutOfRangeException.
-            elements.Insert (index, elem);
+            // An index past the end appends.
+            elements.Insert (Math.Min (index, elements.Count), elem);
             base.AddChild (elem, 0);
 
             AdjustElements ();

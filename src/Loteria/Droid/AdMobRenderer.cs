@@ -3,9 +3,9 @@ using Xamarin.Forms.Platform.Android;
 using Loteria;
 using Loteria.Droid;
 using Android.Gms.Ads;
-using Android.Gms.Ads.Mediation.Admob;
 using Android.Content;
 
+[assembly: ExportRenderer(typeof(AdMobView), typeof(AdMobRenderer))]
 namespace Loteria.Droid
 {
 	public class AdMobRenderer : ViewRenderer<AdMobView, AdView>

@@ -2,6 +2,7 @@ using Android.App;
 using Loteria.Interfaces;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Loteria.Droid.AdMobService))]
 namespace Loteria.Droid
 {
     class AdMobService: IAdMobService

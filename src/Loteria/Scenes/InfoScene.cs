@@ -16,14 +16,16 @@ namespace Loteria.Scenes
 		private GSScrollView scrollView;
 		private GSButton backButton;
 		private GSVerticalLayout contentLayout;
-        public InfoScene()
+        public InfoScene(CCGameView gameView) : base(gameView)
         {
             layer = new CCLayer
             {
                 IgnoreAnchorPointForPosition = false,
                 AnchorPoint = CCPoint.AnchorUpperLeft
             };
+            AddChild(layer);
             CreateInterface();
+            Schedule();
         }
         public override CCLayer GetMainLayer()
         {

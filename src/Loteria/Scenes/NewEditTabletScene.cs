@@ -26,6 +26,17 @@ namespace Loteria.Scenes
         Views.EditTablet myTablet;
         List<GSButton> cardPickerList;
 
+        public NewEditTabletScene(CCGameView gameView, int id) : base(gameView)
+        {
+            // The layer is attached before CreateInterface, which sizes everything from
+            // layer.ContentSize.
+            layer = new CCLayer();
+            AddChild(layer);
+            myTablet = new Views.EditTablet(id);
+            CreateInterface(myTablet);
+            Schedule();
+        }
+
         // basic lifecycle methods
         public override void OnEnter()
         {

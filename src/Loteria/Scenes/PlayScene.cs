@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Graphics;
 using CocosSharp;
 using TELSALIA;
 using Loteria.Dialogs;
@@ -9,7 +8,6 @@ using Loteria.Views;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Locations;
 
 namespace Loteria.Scenes
 {
@@ -35,6 +33,19 @@ namespace Loteria.Scenes
         List<GameTablet> tabletsList;
 
         float layerHeight;
+
+        public PlayScene(CCGameView gameView, List<int> idList) : base(gameView)
+        {
+            // Leaving a game asks first; the yesConfirmed handlers set this back to true.
+            canClose = false;
+            gameNumber = 1;
+            // The layer is attached before CreateInterface, which sizes everything from
+            // layer.ContentSize.
+            layer = new GSPanelsLayer();
+            AddChild(layer);
+            CreateInterface(idList);
+            Schedule();
+        }
 
         public override void OnEnter()
         {

@@ -55,7 +55,7 @@ namespace Loteria.Scenes
             title.PositionY = height - title.HeightPadded / 2;
             layer.AddChild(title);
 
-            backButton = new GSButton(Layout.VERTICAL, "");
+            backButton = new GSButton(Layout.VERTICAL, "", "");
             GSIcon icon = new GSIcon("UI/back-button.png")
             {
                 Width = 30,

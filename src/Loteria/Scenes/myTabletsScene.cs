@@ -42,6 +42,15 @@ namespace Loteria.Scenes
 
         Tablet chosenTabletForEdit;
 
+        public myTabletsScene(CCGameView gameView) : base(gameView)
+        {
+            // The layer is attached before CreateInterface, which sizes everything from
+            // layer.ContentSize.
+            layer = new GSPanelsLayer();
+            AddChild(layer);
+            CreateInterface();
+        }
+
         public static bool SceneDataLoaded()
         {
             return Cards.SpriteSheetDataLoaded();
@@ -160,7 +169,7 @@ namespace Loteria.Scenes
 
             var stamperChoiceLayout = new GSHorizontalLayout(XAlign.CENTER);
 
-            coinButton = new GSRadioButton(tag: 1, Layout.VERTICAL, "", "Moneda");
+            coinButton = new GSRadioButton(id: 1, Layout.VERTICAL, "", "Moneda");
             coinButton.SetFontSize(11);
             coinButton.TextColor = CCColor3B.Black;
             GSIcon coinOffIcon = new GSIcon("UI/penny.png");
@@ -176,7 +185,7 @@ namespace Loteria.Scenes
             // The radio whose style matches the current stamper starts checked.
             stamperButtonsController.AddRadio(coinButton, stamper == Stamper.COIN);
 
-            colordotButton = new GSRadioButton(tag: 2, Layout.VERTICAL, "", "Marcador");
+            colordotButton = new GSRadioButton(id: 2, Layout.VERTICAL, "", "Marcador");
             colordotButton.SetFontSize(11);
             colordotButton.TextColor = CCColor3B.Black;
             GSIcon colordotOffIcon = new GSIcon("UI/dot.png");
@@ -192,7 +201,7 @@ namespace Loteria.Scenes
             stamperChoiceLayout.AddChild(colordotButton);
             stamperButtonsController.AddRadio(colordotButton, stamper == Stamper.COLORDOT);
 
-            beanButton = new GSRadioButton(tag: 3, Layout.VERTICAL, "", "Frijol");
+            beanButton = new GSRadioButton(id: 3, Layout.VERTICAL, "", "Frijol");
             beanButton.SetFontSize(11);
             beanButton.TextColor = CCColor3B.Black;
             GSIcon beanOffIcon = new GSIcon("UI/bean.png");

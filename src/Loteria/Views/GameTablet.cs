@@ -26,11 +26,11 @@ namespace Loteria.Views
                 card.SetSecondState("", "");
 
                 //Set the Second State's backgroundGraphic
-                card.SetSecondBGGraphic(Views.Cards.GetCardFrame(card.CardId));
+                card.SetSecondBGGraphic(Cards.GetCardFrame(card.CardId));
 
                 GSIcon stamper;
 
-                if (stamperType == Stamper.PENNY)
+                if (stamperType == Stamper.COIN)
                 {
                     stamper = new GSIcon("UI/penny.png");
                 }
@@ -40,7 +40,7 @@ namespace Loteria.Views
                 }
                 else
                 {
-                    // Any setting other than PENNY or COLORDOT uses the bean.
+                    // Any setting other than COIN or COLORDOT uses the bean.
                     stamper = new GSIcon("UI/bean.png");
                 }
                 //Sets the SecondState's icon

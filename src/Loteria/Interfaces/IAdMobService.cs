@@ -1,0 +1,8 @@
+namespace Loteria.Interfaces
+{
+    public interface IAdMobService
+    {
+        void CreateInterstitialAd();
+        void ShowInterstitialAd();
+    }
+}

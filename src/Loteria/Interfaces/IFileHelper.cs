@@ -1,0 +1,7 @@
+namespace Loteria.Interfaces
+{
+    public interface IFileHelper
+    {
+        string GetLocalFilePath(string filename);
+    }
+}

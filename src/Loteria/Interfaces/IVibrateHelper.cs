@@ -1,0 +1,7 @@
+namespace Loteria.Interfaces
+{
+    public interface IVibrateHelper
+    {
+        void TriggerVibrationFeedback(int millis);
+    }
+}
