@@ -9,7 +9,7 @@ namespace Plugin.InAppBilling.Abstractions
 {
 	public enum ItemType { InAppPurchase, Subscription }
 
-	public enum PurchaseState { Purchased, Canceled, Refunded, Purchasing, Failed, Restored, Deferred, FreeTrial, PaymentPending, Unknown }
+	public enum PurchaseState { Purchased, Canceled }
 
 	public class InAppBillingPurchase
 	{
