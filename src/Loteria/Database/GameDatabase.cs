@@ -264,8 +264,8 @@ namespace Loteria.Database
         {
             try
             {
-                databaseAsync.ExecuteAsync(string.Format("DELETE FROM PlayTablet WHERE Id = {0}", tabletId));
-                databaseAsync.ExecuteAsync(string.Format("DELETE FROM PlayTablet_PlayCard WHERE TabletId = {0}", tabletId));
+                databaseAsync.ExecuteAsync(string.Format("DELETE FROM PlayTablet WHERE Id = {0}", tabletId)).Wait();
+                databaseAsync.ExecuteAsync(string.Format("DELETE FROM PlayTablet_PlayCard WHERE TabletId = {0}", tabletId)).Wait();
                 playCardCacheValid = false;
             }
             catch (Exception e)
