@@ -79,7 +79,7 @@ namespace Loteria.Tests
                 Assert.Contains("label \"Crear Tablas\"", app.Screen);
                 Assert.IsType<myTabletsScene>(app.Scene);
 
-                int[] ids = Enumerable.Range(0, 3).Select(i => SaveBoard(i + 1)).ToArray();
+                int[] ids = Enumerable.Range(0, 3).Select(i => RunningApp.SaveBoard(i + 1)).ToArray();
                 app.Host.Back();
                 app.Tap("sprite UI/misTablasButtonImage1.png");
                 app.Tap("label \"Jugar\"");
@@ -150,7 +150,7 @@ namespace Loteria.Tests
             {
                 for (int i = 0; i < boards; i++)
                 {
-                    SaveBoard(i + 1);
+                    RunningApp.SaveBoard(i + 1);
                 }
                 app.Tap("sprite UI/misTablasButtonImage1.png");
                 app.Tap("sprite UI/new_tablet_button.png");
@@ -164,7 +164,7 @@ namespace Loteria.Tests
         {
             using (RunningApp app = RunningApp.Start())
             {
-                int id = SaveBoard(1);
+                int id = RunningApp.SaveBoard(1);
                 int[] rowIds = GameController.Database.GetPlayTablet(id).CardList.Select(c => c.Id).ToArray();
                 app.Tap("sprite UI/misTablasButtonImage1.png");
                 app.Tap("sprite UI/background_home.png");
@@ -193,15 +193,6 @@ namespace Loteria.Tests
                 Assert.Empty(app.FindAll("sprite UI/background_home.png"));
                 Assert.Empty(app.Field<List<CheckBoxTablet>>(app.Scene, "tabletsList"));
             }
-        }
-
-        // Stores a board of cards first..first+15 through the app's database and returns its id.
-        static int SaveBoard(int first)
-        {
-            List<PlayTablet_PlayCard> cards = Enumerable.Range(0, 16).Select(i => new PlayTablet_PlayCard(0, 0, first + i, i)).ToList();
-            PlayTablet tablet = new PlayTablet(0, cards);
-            GameController.Database.SavePlayTablet(tablet);
-            return tablet.Id;
         }
 
         static int CardRows(RunningApp app, int tabletId)

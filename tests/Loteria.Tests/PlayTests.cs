@@ -67,7 +67,7 @@ namespace Loteria.Tests
                 Settings.LineWin = line;
                 Settings.FourCornersWin = corners;
                 Settings.PositoWin = posito;
-                SaveBoard();
+                RunningApp.SaveBoard();
                 Play(app);
                 foreach (string cell in tapped.Split(' '))
                 {
@@ -143,7 +143,7 @@ namespace Loteria.Tests
         {
             using (RunningApp app = RunningApp.Start())
             {
-                SaveBoard();
+                RunningApp.SaveBoard();
                 app.Tap("sprite UI/misTablasButtonImage1.png");
                 app.Tap("label \"" + before + "\"");
                 app.Tap("label \"" + choice + "\"");
@@ -164,7 +164,7 @@ namespace Loteria.Tests
         {
             using (RunningApp app = RunningApp.Start(width, height, density))
             {
-                SaveBoard();
+                RunningApp.SaveBoard();
                 Assert.Null(Banner());
                 Play(app);
                 Assert.Contains("ad: banner loaded", app.Printed);
@@ -182,7 +182,7 @@ namespace Loteria.Tests
         {
             using (RunningApp app = RunningApp.Start())
             {
-                SaveBoard();
+                RunningApp.SaveBoard();
                 app.Tap("sprite UI/settingsButtonImage.png");
                 app.Tap("label \"Incluir Anuncios?\"");
                 InAppBillingImplementation.AnswerPaid = true;
@@ -211,16 +211,9 @@ namespace Loteria.Tests
         static RunningApp StartGame()
         {
             RunningApp app = RunningApp.Start();
-            SaveBoard();
+            RunningApp.SaveBoard();
             Play(app);
             return app;
-        }
-
-        // Saves one board holding cards 1-16, row by row, through the app's database.
-        static void SaveBoard()
-        {
-            List<PlayTablet_PlayCard> cards = Enumerable.Range(0, 16).Select(i => new PlayTablet_PlayCard(0, 0, i + 1, i)).ToList();
-            GameController.Database.SavePlayTablet(new PlayTablet(0, cards));
         }
 
         // From the title: Mis Tablas, tick every board, Jugar.

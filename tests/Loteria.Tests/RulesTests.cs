@@ -18,16 +18,6 @@ namespace Loteria.Tests
 {
     public class RulesTests
     {
-        static PlayTablet NewBoard()
-        {
-            List<PlayTablet_PlayCard> cards = new List<PlayTablet_PlayCard>();
-            for (int i = 0; i < 16; i++)
-            {
-                cards.Add(new PlayTablet_PlayCard(0, 0, i + 1, i));
-            }
-            return new PlayTablet(0, cards);
-        }
-
         static int CardRows(RunningApp app)
         {
             return app.Field<SQLiteAsyncConnection>(GameController.Database, "databaseAsync").Table<PlayTablet_PlayCard>().CountAsync().Result;
@@ -40,9 +30,9 @@ namespace Loteria.Tests
             {
                 GameDatabase db = GameController.Database;
                 Assert.Empty(db.GetPlayTabletList());
-                PlayTablet board = NewBoard();
+                PlayTablet board = RunningApp.NewBoard();
                 db.SavePlayTablet(board);
-                PlayTablet other = NewBoard();
+                PlayTablet other = RunningApp.NewBoard();
                 db.SavePlayTablet(other);
                 int[] cardIds = board.CardList.Select(c => c.Id).ToArray();
                 Assert.True(board.Id > 0 && other.Id != board.Id);
@@ -76,7 +66,7 @@ namespace Loteria.Tests
             using (RunningApp app = RunningApp.Start())
             {
                 GameDatabase db = GameController.Database;
-                PlayTablet board = NewBoard();
+                PlayTablet board = RunningApp.NewBoard();
                 db.SavePlayTablet(board);
                 if (cached)
                 {
@@ -215,7 +205,7 @@ namespace Loteria.Tests
         {
             for (int i = 0; i < 8; i++)
             {
-                GameController.Database.SavePlayTablet(NewBoard());
+                RunningApp.SaveBoard();
             }
             app.Tap("sprite UI/misTablasButtonImage1.png");
             return app.Field<GSPanelsLayer>(app.Scene, "layer");

@@ -1,5 +1,6 @@
 // Test helper: starts the app the way host/ does, each run with its own personal folder, and reads what it shows.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -104,6 +105,29 @@ namespace Loteria.Tests
         public void Tap(float x, float y)
         {
             Host.Tap(x, y);
+        }
+
+        /// <summary>
+        /// A board of the cards first to first + 15 in order, not yet saved.
+        /// </summary>
+        public static PlayTablet NewBoard(int first = 1)
+        {
+            List<PlayTablet_PlayCard> cards = new List<PlayTablet_PlayCard>();
+            for (int i = 0; i < 16; i++)
+            {
+                cards.Add(new PlayTablet_PlayCard(0, 0, first + i, i));
+            }
+            return new PlayTablet(0, cards);
+        }
+
+        /// <summary>
+        /// Saves such a board through the app's database and returns its id.
+        /// </summary>
+        public static int SaveBoard(int first = 1)
+        {
+            PlayTablet tablet = NewBoard(first);
+            GameController.Database.SavePlayTablet(tablet);
+            return tablet.Id;
         }
 
         public T Field<T>(object owner, string name)

@@ -242,12 +242,7 @@ namespace Loteria.Tests
         {
             for (int b = 0; b < count; b++)
             {
-                List<PlayTablet_PlayCard> cards = new List<PlayTablet_PlayCard>();
-                for (int i = 0; i < 16; i++)
-                {
-                    cards.Add(new PlayTablet_PlayCard(0, 0, b + i + 1, i));
-                }
-                GameController.Database.SavePlayTablet(new PlayTablet(0, cards));
+                RunningApp.SaveBoard(b + 1);
             }
         }
 
