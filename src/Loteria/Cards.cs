@@ -128,9 +128,8 @@ namespace Loteria
 
             if (cardSet1 == null && cardSet1Bytes != null)
             {
-                // Set 1 is created as Bgra32, while sets 2 and 3 are created as Color. Keep each
-                // format paired with its own asset.
-                CCTexture2D texture = new CCTexture2D(cardSet1Bytes, CCSurfaceFormat.Bgra32, false);
+                // All three sets are the same kind of asset, so each is created as Color.
+                CCTexture2D texture = new CCTexture2D(cardSet1Bytes, CCSurfaceFormat.Color, false);
                 cardSet1Bytes = null;
                 // The plist supplies the frame rectangles, and the texture comes from the
                 // preloaded bytes.

@@ -256,16 +256,15 @@ namespace Loteria
         }
 
         /// <summary>
-        /// Swaps 54 random pairs in place and returns the same list object. A pair may pick the
-        /// same index twice, which leaves that step with no change. An empty list throws, because
-        /// Next(0) returns 0 and index 0 does not exist.
+        /// Shuffles in place, swapping each position from the last down with a random one at or
+        /// before it, so every order is equally likely, and returns the same list object.
         /// </summary>
         public List<string> Shuffle(List<string> cardsList)
         {
-            for (int i = 0; i < 54; i++)
+            for (int i = cardsList.Count - 1; i > 0; i--)
             {
-                int r1 = random.Next(cardsList.Count);
-                int r2 = random.Next(cardsList.Count);
+                int r1 = i;
+                int r2 = random.Next(i + 1);
 
                 string s = cardsList[r1];
                 cardsList[r1] = cardsList[r2];
@@ -275,8 +274,8 @@ namespace Loteria
         }
 
         /// <summary>
-        /// Builds the ids 1–54 and permutes them by swapping. Since items are only swapped, each id
-        /// appears exactly once in the result.
+        /// Builds the ids 1–54 and shuffles them as Shuffle does. Since items are only swapped, each
+        /// id appears exactly once in the result.
         /// </summary>
         public static List<int> ShuffleCardIds()
         {
@@ -287,10 +286,10 @@ namespace Loteria
                 results.Add(i);
             }
 
-            for (int i = 0; i < 54; i++)
+            for (int i = results.Count - 1; i > 0; i--)
             {
-                int r1 = random.Next(results.Count);
-                int r2 = random.Next(results.Count);
+                int r1 = i;
+                int r2 = random.Next(i + 1);
 
                 int s = results[r1];
                 results[r1] = results[r2];

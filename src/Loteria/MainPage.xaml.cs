@@ -149,6 +149,11 @@ namespace Loteria
         {
             if (Helpers.Configuration.AdsSupported)
             {
+                // A banner still on screen is replaced, so only one is ever shown.
+                if (bannerAdView != null)
+                {
+                    layout.Children.Remove(bannerAdView);
+                }
                 bannerAdView = new AdMobView
                 {
                     HorizontalOptions = LayoutOptions.FillAndExpand,

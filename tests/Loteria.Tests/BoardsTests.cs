@@ -88,6 +88,10 @@ namespace Loteria.Tests
 
                 CCPoint[] boxes = app.FindAll("sprite UI/checkbox.png");
                 Assert.Equal(3, boxes.Length);
+                // The grid is as wide as it was made: twice the new-board button.
+                GSPanel page = app.Field<List<GSPanel>>(app.Field<GSPanelsLayer>(app.Scene, "layer"), "panels")[0];
+                GSButton newBoard = app.Field<GSButton>(app.Scene, "newTabletButton");
+                Assert.Equal(2 * newBoard.Width, page.Children.OfType<Loteria.GS.GSGridView>().Single().Width, 3);
                 app.Tap(boxes[0].X, boxes[0].Y);
                 app.Tap(boxes[2].X, boxes[2].Y);
                 app.Tap("label \"Jugar\"");

@@ -9,6 +9,7 @@ using Loteria.Database;
 using Loteria.Helpers;
 using Loteria.Scenes;
 using Plugin.InAppBilling;
+using TELSALIA;
 using Xamarin.Forms;
 using Xunit;
 
@@ -48,6 +49,26 @@ namespace Loteria.Tests
                 CCPoint cell = Cell(app, strip.Last());
                 Tap(app, cell);
                 Assert.True(ShownAt(app, "sprite UI/penny.png", cell), app.Screen);
+            }
+        }
+
+        [Fact]
+        public void TheDeckDoesNothingOnceEveryCardIsDealt()
+        {
+            using (RunningApp app = StartGame())
+            {
+                List<GSButton> dealt = app.Field<List<GSButton>>(app.Scene, "dealtCardList");
+                CCPoint deck = app.Find("sprite UI/Deck.png");
+                for (int i = 0; i < 54; i++)
+                {
+                    Tap(app, deck);
+                    app.Tap("sprite UI/close_circle_button.png");
+                }
+                Assert.Equal(55, dealt.Count);
+                Tap(app, deck);
+                Assert.Equal(55, dealt.Count);
+                Assert.DoesNotContain("close_circle_button", app.Screen);
+                Assert.IsType<PlayScene>(app.Scene);
             }
         }
 

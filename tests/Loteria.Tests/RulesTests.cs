@@ -1,4 +1,5 @@
 // Tests of the rules the jobs rest on: database, cards, design resolution, settings, dialogs and panel swipes.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -58,6 +59,26 @@ namespace Loteria.Tests
             }
         }
 
+        [Fact]
+        public void ACachedBoardSavedBackKeepsItsDateAndOneDeletedAsAnObjectLeavesTheList()
+        {
+            using (RunningApp app = RunningApp.Start())
+            {
+                GameDatabase db = GameController.Database;
+                PlayTablet board = RunningApp.NewBoard();
+                board.Created = new DateTime(2020, 5, 17, 10, 30, 0);
+                db.SavePlayTablet(board);
+                db.GetPlayTabletList();
+                db.SavePlayTablet(db.GetPlayTablet(board.Id));
+                Assert.Equal(board.Created, db.GetPlayTabletList().Single().Created);
+
+                db.DeletePlayTablet(db.GetPlayTablet(board.Id));
+                Assert.Empty(db.GetPlayTabletList());
+                Assert.Null(db.GetPlayTablet(board.Id));
+                Assert.Equal(0, CardRows(app));
+            }
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -83,6 +104,10 @@ namespace Loteria.Tests
             List<int> ids = GameController.ShuffleCardIds();
             Assert.Equal(Enumerable.Range(1, 54), ids.OrderBy(i => i));
             Assert.NotEqual(Enumerable.Range(1, 54), ids);
+            // A fair shuffle leaves one card in place on average; 54 random swaps left about seven.
+            Assert.InRange(Enumerable.Range(0, 200).Average(n => GameController.ShuffleCardIds().Where((id, i) => id == i + 1).Count()), 0, 2);
+            List<string> cards = GameController.CreateCardsList();
+            Assert.InRange(Enumerable.Range(0, 200).Average(n => new GameController().Shuffle(cards.ToList()).Where((c, i) => c == cards[i]).Count()), 0, 2);
 
             List<string> names = GameController.CreateCardsList();
             Assert.Equal(54, names.Count);

@@ -21,7 +21,7 @@ namespace Loteria.Database
 
         /// <summary>
         /// Keyed by board Id. It is read only while playCardCacheValid is true. Only
-        /// GetPlayTabletList sets the flag; SavePlayTablet and DeletePlayTablet(int) clear it.
+        /// GetPlayTabletList sets the flag; SavePlayTablet and both DeletePlayTablet overloads clear it.
         /// </summary>
         private Dictionary<int, PlayTablet> playCardCache;
         private bool playCardCacheValid;
@@ -45,7 +45,12 @@ namespace Loteria.Database
                         {
                             isNew = true;
                         }
-                        singletonInstance = new GameDatabase(dbPath);
+                        GameDatabase database = new GameDatabase(dbPath);
+                        // A handle whose tables could not be made is not kept, so the next access tries again.
+                        if (database.initalized)
+                        {
+                            singletonInstance = database;
+                        }
                     }
                     catch (Exception e)
                     {
@@ -143,6 +148,7 @@ namespace Loteria.Database
             }
 
             PlayTablet clonedTablet = new PlayTablet(tablet.Id, cardsCopy);
+            clonedTablet.Created = tablet.Created;
             return clonedTablet;
         }
 
@@ -225,7 +231,7 @@ namespace Loteria.Database
                     }
                     else
                     {
-                        databaseAsync.UpdateAsync(tablet);
+                        databaseAsync.UpdateAsync(tablet).Wait();
                         foreach (PlayTablet_PlayCard playCard in tablet.CardList)
                         {
                             var result = databaseAsync.UpdateAsync(playCard).Result;
@@ -245,11 +251,12 @@ namespace Loteria.Database
         {
             try
             {
-                databaseAsync.DeleteAsync(tablet);
+                databaseAsync.DeleteAsync(tablet).Wait();
                 foreach (PlayTablet_PlayCard tabletCard in tablet.CardList)
                 {
-                    databaseAsync.DeleteAsync(tabletCard);
+                    databaseAsync.DeleteAsync(tabletCard).Wait();
                 }
+                playCardCacheValid = false;
             }
             catch (Exception e)
             {

@@ -83,7 +83,7 @@ namespace Loteria.GS
 
         protected override void UpdateContentSize()
         {
-            float x = customSetHeight;
+            float x = customSetWidth;
 
             if (customSetWidth == 0)
             {

@@ -174,6 +174,12 @@ namespace Loteria.Scenes
 
             dealButton.Clicked += delegate
             {
+                // Once every card has been dealt (the list also holds the blank placeholder), the
+                // deck does nothing.
+                if (dealtCardList.Count > shuffledCardIds.Count)
+                {
+                    return;
+                }
                 AudioManager.PlaySoundEffect(AudioManager.SoundEffect.CARD_REVEAL);
 
                 // dealtCardList always starts with the blank placeholder, so Count - 1 equals the

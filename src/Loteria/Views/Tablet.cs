@@ -29,6 +29,8 @@ namespace Loteria.Views
         {
 			background = new GSIcon("UI/background_home.png");
 			this.Id = playTablet.Id;
+			// Kept so that Save updates this record instead of building a new one.
+			this.playTablet = playTablet;
 			this.rowLayout = new GSVerticalLayout(YAlign.CENTER, XAlign.CENTER);
 			this.row1 = new GSHorizontalLayout(XAlign.CENTER);
 			this.row2 = new GSHorizontalLayout(XAlign.CENTER);
