@@ -100,6 +100,44 @@ namespace Loteria.Tests
         }
 
         [Fact]
+        public void InfoTakesNoStaleSmallMovesAndFlingsAfterASlowDrag()
+        {
+            using (RunningApp app = RunningApp.Start())
+            {
+                app.Tap("sprite UI/informacionButtonImage1.png");
+                float before = app.Find("label \"NoiseForFun.com\"").Y;
+                // Two touches that each move 6, under the 10 that starts a drag.
+                for (int i = 0; i < 2; i++)
+                {
+                    app.GameView.TouchDown(192, 200);
+                    app.Host.Frame();
+                    app.GameView.TouchMove(192, 206);
+                    app.Host.Frame();
+                    app.GameView.TouchUp(192, 206);
+                    app.Host.Frame();
+                }
+                Assert.Equal(before, app.Find("label \"NoiseForFun.com\"").Y);
+
+                // A drag of five moves of 30, 100 ms apart: 150 in about 400 ms flings on.
+                app.GameView.TouchDown(192, 200);
+                app.Host.Frame();
+                app.GameView.TouchMove(192, 220);
+                app.Host.Frame();
+                for (int i = 1; i <= 5; i++)
+                {
+                    Thread.Sleep(100);
+                    app.GameView.TouchMove(192, 220 + 30 * i);
+                    app.Host.Frame();
+                }
+                app.GameView.TouchUp(192, 370);
+                float released = app.Find("label \"NoiseForFun.com\"").Y;
+                Assert.Equal(before + 170, released);
+                app.Host.Run(1);
+                Assert.True(app.Find("label \"NoiseForFun.com\"").Y > released + 50, app.Screen);
+            }
+        }
+
+        [Fact]
         public void BackClosesTheDialogThenTheSceneThenAsksAtTheTitle()
         {
             using (RunningApp app = RunningApp.Start())

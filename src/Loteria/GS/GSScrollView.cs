@@ -48,8 +48,8 @@ namespace Loteria.GS
         protected float velocity;
 
         /// <summary>
-        /// Each pair holds the stopwatch milliseconds and the Y delta of one move in the current
-        /// stroke. OnTouchesEnded uses them to compute the fling velocity.
+        /// Each pair holds the milliseconds since the previous move and the Y delta of one move in
+        /// the current stroke. OnTouchesEnded uses them to compute the fling velocity.
         /// </summary>
         protected List<KeyValuePair<float, float>> lastTouches;
 
@@ -117,6 +117,7 @@ namespace Loteria.GS
 
                     lastTouchYDelta = touch.Delta.Y;
                     lastTouches.Add(new KeyValuePair<float, float>(lastTouchEventStopwatch.ElapsedMilliseconds, lastTouchYDelta));
+                    lastTouchEventStopwatch.Restart();
 
                     ApplyMotionOffset(touch.Delta.Y);
                 }
@@ -193,6 +194,8 @@ namespace Loteria.GS
         protected virtual void OnTouchesEnded(List<CCTouch> touches, CCEvent touchEvent)
         {
             var touch = touches.FirstOrDefault();
+            // A touch that never started a drag leaves no sum behind for the next one.
+            swipeDetectThresholdCollection = 0f;
             if (touch != null && isBeingDragged)
             {
                 isBeingDragged = false;
@@ -293,17 +296,17 @@ namespace Loteria.GS
 
         protected virtual void ApplyMotionOffset(float offsetDelta)
         {
-            // Once the overscroll passes maxWrongfulDragAmount at either end, every delta is
-            // ignored, in either direction, until release. A single delta can still carry past the
-            // limit.
-            if (scrollOffset < 0 && scrollOffset <= -maxWrongfulDragAmount)
+            // Once the overscroll passes maxWrongfulDragAmount at either end, deltas further out are
+            // ignored until release; deltas back toward the content are taken. A single delta can
+            // still carry past the limit.
+            if (scrollOffset < 0 && scrollOffset <= -maxWrongfulDragAmount && offsetDelta < 0)
             {
                 return;
             }
 
             var maxOffset = Math.Max(content.Height - this.ContentSize.Height, 0);
 
-            if (scrollOffset > maxOffset && scrollOffset >= maxOffset + maxWrongfulDragAmount)
+            if (scrollOffset > maxOffset && scrollOffset >= maxOffset + maxWrongfulDragAmount && offsetDelta > 0)
             {
                 return;
             }
