@@ -6,7 +6,8 @@ namespace TELSALIA
 	public class GSFont
 	{
 		/// <summary>
-		/// For sprite fonts, size is the point size the sheet was rendered at.
+		/// For sprite fonts, size is the point size the sheet was rendered at. It stays 0 when not
+		/// known (system fonts, sprite font names without a number), and labels are then not scaled.
 		/// </summary>
 		private string name { get; set; }
 		private CCLabelFormat type { get; set; }
@@ -20,7 +21,7 @@ namespace TELSALIA
 			if (isSpriteFont)
 			{
 				// The size is read from a trailing "-number", e.g. "arial-24" gives 24; if the
-				// last part is not an integer, size keeps its default.
+				// last part is not an integer, size stays 0.
 				String[] nameComponents = name.Split(new Char[] { '-' });
 				if (nameComponents.Length > 1)
 				{
@@ -45,7 +46,7 @@ namespace TELSALIA
 			label.IsAntialiased = true;
 
 			// Labels are scaled from the rendered size, e.g. 36 on a 24 font gives 1.5.
-			float scale = fontSize / size;
+			float scale = size > 0 ? fontSize / size : 1;
 
 			if (scale != 1)
 			{
@@ -59,7 +60,7 @@ namespace TELSALIA
 		{
 			// Unlike GetLabel, the scale is always assigned, so an earlier scale on the label is
 			// replaced.
-			float scale = fontSize / size;
+			float scale = size > 0 ? fontSize / size : 1;
 
 			label.Scale = scale;
 		}

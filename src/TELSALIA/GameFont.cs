@@ -32,7 +32,7 @@ namespace TELSALIA
                     int spriteFontSize = 1;
                     if (int.TryParse(lastComponent, out spriteFontSize))
                     {
-                        scale = (float)size / (float)spriteFontSize;
+                        scale = (float)this.size / (float)spriteFontSize;
                     }
                 }
             }
