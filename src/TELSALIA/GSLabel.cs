@@ -134,10 +134,17 @@ namespace TELSALIA
             else
             {
                 // The CCLabel is rebuilt from the font. The text is saved, the old label removed,
-                // and the text put back on the new one, which also triggers a size update.
+                // its alignment, color, opacity, anchor and width carried over to the new one, and
+                // the text put back on it, which also triggers a size update.
                 string tmpStr = label.Text;
+                CCLabel oldLabel = label;
                 RemoveChild (label, true);
                 InitCCLabel ();
+                label.HorizontalAlignment = oldLabel.HorizontalAlignment;
+                label.Color = oldLabel.Color;
+                label.Opacity = oldLabel.Opacity;
+                label.AnchorPoint = oldLabel.AnchorPoint;
+                label.Dimensions = new CCSize (customSetWidth, 0);
                 Text = tmpStr;
             }
 		}
@@ -151,6 +158,7 @@ namespace TELSALIA
             // Makes sure a font exists before UpdateLabel is called on it.
             if (font == null) SetFont (null, fontSize);
 
+            this.fontSize = fontSize;
             font.UpdateLabel (ref label, fontSize);
 
             OnSizeChanged ();
