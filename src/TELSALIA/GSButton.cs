@@ -206,7 +206,9 @@ namespace TELSALIA
 		protected void InitLayout(Layout layout)
 		{
 			layoutType = layout;
-			// Any previous layout is removed with cleanup before the new one is added.
+			GSLinearLayout oldLayout = this.layout;
+			// Any previous layout is removed with cleanup before the new one is added, and its
+			// label and icon move over to the new one in their order.
 			if (this.layout != null) RemoveChild (this.layout, true);
 
 			if (layout == Layout.HORIZONTAL) 
@@ -216,6 +218,13 @@ namespace TELSALIA
 			else 
 			{
 				this.layout = new GSVerticalLayout (YAlign.CENTER, XAlign.CENTER);
+			}
+
+			while (oldLayout != null && oldLayout.ElementAt (0) != null) 
+			{
+				GSBlock element = oldLayout.ElementAt (0);
+				oldLayout.RemoveChild (element);
+				this.layout.AddChild (element);
 			}
 
 			AddChild (this.layout, 1);
@@ -300,7 +309,7 @@ namespace TELSALIA
 			if (hasLabel == true) 
 			{
 				var label = this.label.Text;
-				RemoveChild (this.label, true);
+				this.layout.RemoveChild (this.label);
 				InitLabel (label);
 			}
 		}
