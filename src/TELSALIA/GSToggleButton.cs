@@ -121,8 +121,8 @@ namespace TELSALIA {
 		}
 
 		/// <summary>
-		/// Removes one Toggle subscription, while each SetSecondState call adds one. Use this to
-		/// drive the state only through SetState.
+		/// Removes the Toggle subscription that SetSecondState adds. Use this to drive the state
+		/// only through SetState.
 		/// </summary>
 		public void RemoveDefaultClickHandler(){
 			this.Clicked -= Toggle;
@@ -153,14 +153,14 @@ namespace TELSALIA {
 					if (secondHasBgGraphic) {
 						RemoveChild (secondBgSprite, true);
 					}
-					if (hasBgGraphic) {
+					if (hasBgGraphic && secondHasBgGraphic) {
 						AddChild (bgSprite, -1);
 					}
 					if (secondLayout != null) {
 						RemoveChild (secondLayout, true);
 					}
 
-					if (layout != null) {
+					if (layout != null && secondLayout != null) {
 						AddChild (layout, 1);
 					}
 				}
@@ -172,7 +172,7 @@ namespace TELSALIA {
 
 			// Setup Font
 			if (font == null) {
-				font = new GSFont ("tahoma-44", true);
+				SetSecondFont (null);
 			} else {
 				SetSecondFont (font);
 			}
@@ -188,7 +188,8 @@ namespace TELSALIA {
 
 			SetSecondBGGraphic (bgGraphicName);
 
-			// Adds another subscription on every call.
+			// Subscribes once, however often this is called.
+			this.Clicked -= Toggle;
 			this.Clicked += Toggle;
 		}
 
@@ -198,6 +199,7 @@ namespace TELSALIA {
 		/// </summary>
 		protected void InitSecondLayout(Layout layout){
 			secondLayoutType = layout;
+			GSLinearLayout oldLayout = secondLayout;
 			if (secondLayout != null) {
 				RemoveChild (secondLayout);
 			}
@@ -205,6 +207,12 @@ namespace TELSALIA {
 				secondLayout = new GSHorizontalLayout (XAlign.CENTER);
 			} else {
 				secondLayout = new GSVerticalLayout (YAlign.CENTER, XAlign.CENTER);
+			}
+			// The second label and icon move over to the new layout in their order.
+			while (oldLayout != null && oldLayout.ElementAt (0) != null) {
+				GSBlock element = oldLayout.ElementAt (0);
+				oldLayout.RemoveChild (element);
+				secondLayout.AddChild (element);
 			}
 			if (IsChecked) {
 				AddChild (secondLayout, 1);
@@ -244,6 +252,7 @@ namespace TELSALIA {
 		}
 
 		public void SetSecondBGGraphic(CCSpriteFrame spriteFrame){
+			secondBgGraphicName = "";
 			secondBgGraphicSpriteFrame = spriteFrame;
 			InitSecondGraphic ();
 		}
@@ -259,13 +268,14 @@ namespace TELSALIA {
 		}
 
 		public void SetSecondBGGraphic(string name){
+			secondBgGraphicSpriteFrame = null;
 			secondBgGraphicName = name;
 			InitSecondGraphic ();
 		}
 
 		public void SetSecondFont(GSFont font){
-			if (secondFont == null) {
-				secondFont = new GSFont ("tahoma-44", true);
+			if (font == null) {
+				font = new GSFont ("tahoma-44", true);
 				if (secondFontSize == 0) {
 					secondFontSize = Loteria.GameController.DefaultFontSize;
 				}
@@ -276,7 +286,7 @@ namespace TELSALIA {
 			// An existing second label is rebuilt so the new font applies, and its text is kept.
 			if (secondHasLabel) {
 				string lastText = secondLabel.Text;
-				RemoveChild (secondLabel);
+				secondLayout.RemoveChild (secondLabel);
 				InitSecondLabel (lastText);
 			}
 		}
@@ -293,7 +303,7 @@ namespace TELSALIA {
 
 		public void SetSecondIcon(GSIcon icon, IconPos position){
 			if (secondHasIcon) {
-				secondLayout.RemoveChild (icon);
+				secondLayout.RemoveChild (secondIcon);
 			}
 			if (position == IconPos.LEFT) {
 				secondLayout.AddChild (icon, 0);
@@ -329,7 +339,7 @@ namespace TELSALIA {
 				} else {
 					secondBgSprite.Scale = customSetHeight / secondBgSprite.ContentSize.Height;
 				}
-			} else if (hasLabel || secondHasIcon) {
+			} else if (secondHasLabel || secondHasIcon) {
 				float width = secondLayout.WidthTotal;
 				width += paddingLeft + paddingRight;
 				float height = secondLayout.HeightTotal;
