@@ -94,6 +94,8 @@ namespace CocosSharp
 
 		public void AddChild(CCNode child, int zOrder = 0)
 		{
+			// As the engine: a node already among the children can't be added again.
+			if (child.parent == this) throw new InvalidOperationException("child already added. It can't be added again");
 			if (child.parent != null) child.parent.Detach(child, false);
 			child.zOrder = zOrder;
 			int i = children.FindIndex(c => c.zOrder > zOrder);
