@@ -454,19 +454,16 @@ namespace TELSALIA
 		}
 
 		/// <summary>
-		/// Returns early when no overlay is set, leaving the solid dialog background to
-		/// UpdateDialogBackgroundSize.
+		/// Draws or clears the overlay and the solid dialog background, each when it is set.
 		/// </summary>
 		protected virtual void UpdateBackground(bool visible)
 		{
-			if (this.background == null)
-			{
-				return;
-			}
-
 			if (visible == true)
 			{
-				background.DrawRect(backgroundRect, backgroundColor);
+				if (background != null)
+				{
+					background.DrawRect(backgroundRect, backgroundColor);
+				}
 
 				if (solidColorBackground != null)
 				{
@@ -475,7 +472,10 @@ namespace TELSALIA
 			}
 			else
 			{
-				background.Clear();
+				if (background != null)
+				{
+					background.Clear();
+				}
 
 				if (solidColorBackground != null)
 				{

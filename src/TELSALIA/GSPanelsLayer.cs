@@ -224,6 +224,9 @@ namespace TELSALIA
 		{
             CCTouch touch = touches.FirstOrDefault ();
 
+            // A touch that never started a drag leaves no sum behind for the next one.
+            swipeDetectThresholdCollection = 0;
+
             if (touch != null && isBeingDragged)
             {
                 //the layer is not being dragged any longer

@@ -210,9 +210,10 @@ namespace TELSALIA
                     }
 
                     lastTouchXDelta = touch.Delta.X;
-                    // Key is the stopwatch's elapsed ms at this move, and Value is this move's X
-                    // delta.
+                    // Key is the ms since the previous move (0 for the first), and Value is this
+                    // move's X delta.
                     lastTouches.Add (new KeyValuePair<float, float> (lastTouchEventStopwatch.ElapsedMilliseconds, lastTouchXDelta));
+                    lastTouchEventStopwatch.Restart ();
 
                     ApplyMotionOffset (touch.Delta.X);
 
@@ -470,7 +471,7 @@ namespace TELSALIA
 
 			// The scroll state is moved to the last-item bound.
 			scrollOffset = maxScrollOffset;
-            content.PositionX = defaultScrollOffset + itemWidth;
+            content.PositionX = defaultScrollOffset;
 		}
 
         /// <summary>

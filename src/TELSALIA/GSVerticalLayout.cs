@@ -50,12 +50,12 @@ namespace TELSALIA {
 			} else if (xAlign == XAlign.LEFT) {
 				foreach (GSBlock aux in this.elements) {
 					aux.PositionY += extraYPos;
-					aux.PositionX -= (totalWidth - aux.WidthTotal) / 2;
+					aux.PositionX = -(totalWidth - aux.WidthTotal) / 2;
 				}
 			} else if (xAlign == XAlign.RIGHT) {
 				foreach (GSBlock aux in this.elements) {
 					aux.PositionY += extraYPos;
-					aux.PositionX += (totalWidth - aux.WidthTotal) / 2;
+					aux.PositionX = (totalWidth - aux.WidthTotal) / 2;
 				}
 			}
 
