@@ -311,16 +311,17 @@ namespace TELSALIA
         protected virtual void ApplyMotionOffset (float offsetDelta)
 		{
             //if we are already at the end and we are trying to move past the end - do nothing (just wait)
-            if (inMotionOffset > 0 && currentPanelIndex == 0 && inMotionOffset >= maxWrongfulDragAmount)
+            if (inMotionOffset > 0 && currentPanelIndex == 0 && inMotionOffset >= maxWrongfulDragAmount && offsetDelta > 0)
             {
                 // On the first panel, dragging right stops once the offset has reached 35 px. The
                 // offset is checked before the delta is added, so it can end past 35 by one delta.
-                // Example: offset 30 plus delta 20 gives 50, and later moves are ignored.
+                // Example: offset 30 plus delta 20 gives 50, and later moves to the right are
+                // ignored; moves back to the left are taken.
                 return;
             }
 
             //if we are already at the end and we are trying to move past the end - do nothing (just wait)
-            if (inMotionOffset < 0 && currentPanelIndex == panels.Count - 1 && inMotionOffset <= -maxWrongfulDragAmount)
+            if (inMotionOffset < 0 && currentPanelIndex == panels.Count - 1 && inMotionOffset <= -maxWrongfulDragAmount && offsetDelta < 0)
             {
                 // Same limit at the last panel for dragging left, at -35 px.
                 return;

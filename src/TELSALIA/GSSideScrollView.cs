@@ -331,6 +331,9 @@ namespace TELSALIA
         {
             CCTouch touch = touches.FirstOrDefault ();
 
+            // A touch that never started a drag leaves no sum behind for the next one.
+            swipeDetectThresholdCollection = 0;
+
             if (touch != null && isBeingDragged)
             {
                 //the layer is not being dragged any longer
@@ -528,14 +531,15 @@ namespace TELSALIA
         protected virtual void ApplyMotionOffset (float offsetDelta) 
 		{
 			// Drags may go past the first item only while scrollOffset is under 45 px. The check
-			// comes before the delta is added, so one move can go further.
-			if (scrollOffset > 0 && scrollOffset >= maxWrongfulDragAmount) 
+			// comes before the delta is added, so one move can go further. Moves back toward the
+			// items are always taken.
+			if (scrollOffset > 0 && scrollOffset >= maxWrongfulDragAmount && offsetDelta > 0) 
 			{
 				return;
 			}
 
             // The same 45 px allowance applies past the last item.
-            if (scrollOffset < maxScrollOffset && scrollOffset <= maxScrollOffset - maxWrongfulDragAmount)
+            if (scrollOffset < maxScrollOffset && scrollOffset <= maxScrollOffset - maxWrongfulDragAmount && offsetDelta < 0)
 			{
 				return;
 			}

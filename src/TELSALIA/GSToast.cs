@@ -23,10 +23,11 @@ namespace TELSALIA
 
 	    private CCPoint screenCenter;
 	    private float maxWidth;
+	    private bool dismissed;
 
 	    /// <summary>
 	    /// True from Show until the dismiss fade finishes. Show and Dismiss use it to ignore
-	    /// repeated calls.
+	    /// repeated calls; Dismiss also ignores calls once a dismissal has started.
 	    /// </summary>
 	    public bool Visible { get; protected set; }
 
@@ -158,6 +159,7 @@ namespace TELSALIA
 				return false;
 			}
 			Visible = true;
+			dismissed = false;
 
 			// Resumes the listeners that Dismiss paused.
 			ResumeListeners (true);
@@ -214,7 +216,8 @@ namespace TELSALIA
 		/// </summary>
 		public virtual void Dismiss(Direction direction, bool fadeOut = true, float duration = 0.75f)
 		{
-			if (Visible == false) return;
+			if (Visible == false || dismissed == true) return;
+			dismissed = true;
 
 			PauseListeners (true);
 
@@ -275,8 +278,9 @@ namespace TELSALIA
 
 		protected virtual void UpdateBackground()		//update without resizing it
 		{
-			// When hidden, the drawn rectangle is cleared, but its size and color are kept.
-			if (Visible == true && solidColorBackground != null) 
+			// When hidden or being dismissed, the drawn rectangle is cleared, but its size and
+			// color are kept.
+			if (Visible == true && dismissed == false && solidColorBackground != null) 
 			{
 				solidColorBackground.DrawRect (solidColorBackgroundRect, solidColorBackgroundColor);
 			} 
