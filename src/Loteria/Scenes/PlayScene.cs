@@ -236,9 +236,9 @@ namespace Loteria.Scenes
                 layer.AddChild(bigCard);
 
                 bigCard.Clicked += (e, p) =>{
-                    // The card shrinks to 0.3 while it moves toward the called-cards row, and it
-                    // is removed once the scale finishes.
-                    bigCard.RunAction(new CCMoveTo(0.4f, new CCPoint(centerX + blankCard.Width, sideScrollView.PositionY)));
+                    // The card shrinks to 0.3 while it moves onto the new card, centred in the
+                    // called-cards row, and it is removed once the scale finishes.
+                    bigCard.RunAction(new CCMoveTo(0.4f, new CCPoint(centerX, sideScrollView.PositionY)));
                     CCSequence seq = new CCSequence(new CCScaleTo(0.4f, 0.3f), new CCCallFunc(() => {
                         layer.RemoveChild(bigCard);
                         layer.ResumeListeners(true);
