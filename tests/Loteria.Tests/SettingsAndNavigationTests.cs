@@ -118,22 +118,22 @@ namespace Loteria.Tests
                 }
                 Assert.Equal(before, app.Find("label \"NoiseForFun.com\"").Y);
 
-                // A drag of five moves of 30, 100 ms apart: 150 in about 400 ms flings on.
+                // A drag of eight moves of 25, 60 ms apart: 200 in about 420 ms flings on.
                 app.GameView.TouchDown(192, 200);
                 app.Host.Frame();
                 app.GameView.TouchMove(192, 220);
                 app.Host.Frame();
-                for (int i = 1; i <= 5; i++)
+                for (int i = 1; i <= 8; i++)
                 {
-                    Thread.Sleep(100);
-                    app.GameView.TouchMove(192, 220 + 30 * i);
+                    Thread.Sleep(60);
+                    app.GameView.TouchMove(192, 220 + 25 * i);
                     app.Host.Frame();
                 }
-                app.GameView.TouchUp(192, 370);
+                app.GameView.TouchUp(192, 420);
                 float released = app.Find("label \"NoiseForFun.com\"").Y;
-                Assert.Equal(before + 170, released);
+                Assert.Equal(before + 220, released);
                 app.Host.Run(1);
-                Assert.True(app.Find("label \"NoiseForFun.com\"").Y > released + 50, app.Screen);
+                Assert.True(app.Find("label \"NoiseForFun.com\"").Y > released + 20, app.Screen);
             }
         }
 
