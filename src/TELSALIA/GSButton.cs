@@ -220,14 +220,22 @@ namespace TELSALIA
 				this.layout = new GSVerticalLayout (YAlign.CENTER, XAlign.CENTER);
 			}
 
-			while (oldLayout != null && oldLayout.ElementAt (0) != null) 
-			{
-				GSBlock element = oldLayout.ElementAt (0);
-				oldLayout.RemoveChild (element);
-				this.layout.AddChild (element);
-			}
+			MoveElements (oldLayout, this.layout);
 
 			AddChild (this.layout, 1);
+		}
+
+		/// <summary>
+		/// Moves the label and icon of a replaced layout to its successor, keeping their order.
+		/// </summary>
+		protected static void MoveElements(GSLinearLayout from, GSLinearLayout to)
+		{
+			while (from != null && from.ElementAt (0) != null) 
+			{
+				GSBlock element = from.ElementAt (0);
+				from.RemoveChild (element);
+				to.AddChild (element);
+			}
 		}
 
 		protected void InitLabel(string textValue)

@@ -170,12 +170,8 @@ namespace TELSALIA {
 		protected virtual void InitSecondState (Layout layout, string bgGraphicName, GSFont font, string textLabel) {
 			InitSecondLayout (layout);
 
-			// Setup Font
-			if (font == null) {
-				SetSecondFont (null);
-			} else {
-				SetSecondFont (font);
-			}
+			// Setup Font; SetSecondFont takes the default font for null.
+			SetSecondFont (font);
 
 			if (!String.IsNullOrEmpty (textLabel)) {
 				// Setup Label
@@ -209,11 +205,7 @@ namespace TELSALIA {
 				secondLayout = new GSVerticalLayout (YAlign.CENTER, XAlign.CENTER);
 			}
 			// The second label and icon move over to the new layout in their order.
-			while (oldLayout != null && oldLayout.ElementAt (0) != null) {
-				GSBlock element = oldLayout.ElementAt (0);
-				oldLayout.RemoveChild (element);
-				secondLayout.AddChild (element);
-			}
+			MoveElements (oldLayout, secondLayout);
 			if (IsChecked) {
 				AddChild (secondLayout, 1);
 			}
