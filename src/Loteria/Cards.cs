@@ -67,13 +67,10 @@ namespace Loteria
                     cardSet1Bytes = null;
                     using (System.IO.MemoryStream read = new System.IO.MemoryStream())
                     {
-                        byte[] byteArray;
-
                         // Copies from the underlying stream, so no text decoding takes place; the
                         // StreamReader only wraps and disposes the asset stream.
                         sr.BaseStream.CopyTo(read);
-                        byteArray = read.ToArray();
-                        cardSet1Bytes = byteArray;
+                        cardSet1Bytes = read.ToArray();
                     }
                 }
             }
@@ -85,11 +82,8 @@ namespace Loteria
                     cardSet2Bytes = null;
                     using (System.IO.MemoryStream read = new System.IO.MemoryStream())
                     {
-                        byte[] byteArray;
-
                         sr.BaseStream.CopyTo(read);
-                        byteArray = read.ToArray();
-                        cardSet2Bytes = byteArray;
+                        cardSet2Bytes = read.ToArray();
                     }
                 }
             }
@@ -101,11 +95,8 @@ namespace Loteria
                     cardSet3Bytes = null;
                     using (System.IO.MemoryStream read = new System.IO.MemoryStream())
                     {
-                        byte[] byteArray;
-
                         sr.BaseStream.CopyTo(read);
-                        byteArray = read.ToArray();
-                        cardSet3Bytes = byteArray;
+                        cardSet3Bytes = read.ToArray();
                     }
                 }
             }

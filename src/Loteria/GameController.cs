@@ -263,12 +263,11 @@ namespace Loteria
         {
             for (int i = cardsList.Count - 1; i > 0; i--)
             {
-                int r1 = i;
-                int r2 = random.Next(i + 1);
+                int j = random.Next(i + 1);
 
-                string s = cardsList[r1];
-                cardsList[r1] = cardsList[r2];
-                cardsList[r2] = s;
+                string s = cardsList[i];
+                cardsList[i] = cardsList[j];
+                cardsList[j] = s;
             }
             return cardsList;
         }
@@ -288,12 +287,11 @@ namespace Loteria
 
             for (int i = results.Count - 1; i > 0; i--)
             {
-                int r1 = i;
-                int r2 = random.Next(i + 1);
+                int j = random.Next(i + 1);
 
-                int s = results[r1];
-                results[r1] = results[r2];
-                results[r2] = s;
+                int s = results[i];
+                results[i] = results[j];
+                results[j] = s;
             }
             return results;
         }

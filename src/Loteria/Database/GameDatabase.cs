@@ -20,11 +20,11 @@ namespace Loteria.Database
         private bool initalized = false;
 
         /// <summary>
-        /// Keyed by board Id. It is read only while playCardCacheValid is true. Only
+        /// Keyed by board Id. It is read only while playTabletCacheValid is true. Only
         /// GetPlayTabletList sets the flag; SavePlayTablet and both DeletePlayTablet overloads clear it.
         /// </summary>
-        private Dictionary<int, PlayTablet> playCardCache;
-        private bool playCardCacheValid;
+        private Dictionary<int, PlayTablet> playTabletCache;
+        private bool playTabletCacheValid;
 
         /// <summary>
         /// Created on first access. If creation throws, the error is logged, null is returned and
@@ -94,9 +94,9 @@ namespace Loteria.Database
         {
             try
             {
-                if (playCardCacheValid)
+                if (playTabletCacheValid)
                 {
-                    return ClonePlayCard(playCardCache[id]);
+                    return ClonePlayTablet(playTabletCache[id]);
                 }
                 var task = databaseAsync.Table<PlayTablet>().Where(i => i.Id == id).FirstAsync();
                 if (task != null)
@@ -105,13 +105,13 @@ namespace Loteria.Database
                     if (retVal != null)
                     {
                         // Sorting by CardPos makes the CardList index follow the board position.
-                        var task2 = databaseAsync.Table<PlayTablet_PlayCard>().Where(i => i.TabletId == id).OrderBy(i => i.CardPos);
-                        if (task2 != null)
+                        var cardsQuery = databaseAsync.Table<PlayTablet_PlayCard>().Where(i => i.TabletId == id).OrderBy(i => i.CardPos);
+                        if (cardsQuery != null)
                         {
-                            var result2 = task2.ToListAsync().Result;
-                            if (result2 != null)
+                            var cards = cardsQuery.ToListAsync().Result;
+                            if (cards != null)
                             {
-                                retVal.CardList = result2;
+                                retVal.CardList = cards;
                                 return retVal;
                             }
                         }
@@ -133,7 +133,7 @@ namespace Loteria.Database
         /// The cards are new objects with the same ids, so edits to the clone do not reach cached
         /// entries.
         /// </summary>
-        protected PlayTablet ClonePlayCard(PlayTablet tablet)
+        protected PlayTablet ClonePlayTablet(PlayTablet tablet)
         {
             List<PlayTablet_PlayCard> cardsCopy = new List<PlayTablet_PlayCard>();
             foreach (PlayTablet_PlayCard playCard in tablet.CardList)
@@ -154,11 +154,11 @@ namespace Loteria.Database
 
         public void PreloadPlayTabletList()
         {
-            if (playCardCacheValid == false)
+            if (playTabletCacheValid == false)
             {
                 try
                 {
-                    var task = databaseAsync.Table<PlayTablet>().ToListAsync();
+                    databaseAsync.Table<PlayTablet>().ToListAsync();
                 }
                 catch (Exception e)
                 {
@@ -174,28 +174,28 @@ namespace Loteria.Database
         /// </summary>
         public List<PlayTablet> GetPlayTabletList()
         {
-            if (playCardCacheValid == false)
+            if (playTabletCacheValid == false)
             {
                 try
                 {
-                    var playCards = databaseAsync.Table<PlayTablet>().ToListAsync().Result;
+                    var tablets = databaseAsync.Table<PlayTablet>().ToListAsync().Result;
 
-                    foreach (PlayTablet tablet in playCards)
+                    foreach (PlayTablet tablet in tablets)
                     {
-                        var task2 = databaseAsync.Table<PlayTablet_PlayCard>().Where(i => i.TabletId == tablet.Id).OrderBy(i => i.CardPos);
-                        if (task2 != null)
+                        var cardsQuery = databaseAsync.Table<PlayTablet_PlayCard>().Where(i => i.TabletId == tablet.Id).OrderBy(i => i.CardPos);
+                        if (cardsQuery != null)
                         {
-                            var result2 = task2.ToListAsync().Result;
-                            if (result2 != null)
+                            var cards = cardsQuery.ToListAsync().Result;
+                            if (cards != null)
                             {
-                                tablet.CardList = result2;
+                                tablet.CardList = cards;
                             }
                         }
                     }
 
                     // Id is the primary key, so ToDictionary meets no duplicate keys.
-                    playCardCache = playCards.ToDictionary(p => p.Id);
-                    playCardCacheValid = true;
+                    playTabletCache = tablets.ToDictionary(p => p.Id);
+                    playTabletCacheValid = true;
 
                 }
                 catch (Exception e)
@@ -204,7 +204,7 @@ namespace Loteria.Database
                     return null;
                 }
             }
-            return playCardCache.Values.ToList();
+            return playTabletCache.Values.ToList();
         }
 
         /// <summary>
@@ -220,13 +220,13 @@ namespace Loteria.Database
                 {
                     if (tablet.Id == 0)
                     {
-                        var task = databaseAsync.InsertAsync(tablet).Result;
+                        databaseAsync.InsertAsync(tablet).Wait();
                         foreach (PlayTablet_PlayCard playCard in tablet.CardList)
                         {
                             // This must follow the board insert, which fills in the auto-increment
                             // Id; before it, tablet.Id is still 0.
                             playCard.TabletId = tablet.Id;
-                            var task2 = databaseAsync.InsertAsync(playCard).Result;
+                            databaseAsync.InsertAsync(playCard).Wait();
                         }
                     }
                     else
@@ -234,11 +234,11 @@ namespace Loteria.Database
                         databaseAsync.UpdateAsync(tablet).Wait();
                         foreach (PlayTablet_PlayCard playCard in tablet.CardList)
                         {
-                            var result = databaseAsync.UpdateAsync(playCard).Result;
+                            databaseAsync.UpdateAsync(playCard).Wait();
                         }
                     }
                     // The next GetPlayTabletList reloads from the database.
-                    playCardCacheValid = false;
+                    playTabletCacheValid = false;
                 }
             }
             catch (Exception e)
@@ -256,7 +256,7 @@ namespace Loteria.Database
                 {
                     databaseAsync.DeleteAsync(tabletCard).Wait();
                 }
-                playCardCacheValid = false;
+                playTabletCacheValid = false;
             }
             catch (Exception e)
             {
@@ -273,7 +273,7 @@ namespace Loteria.Database
             {
                 databaseAsync.ExecuteAsync(string.Format("DELETE FROM PlayTablet WHERE Id = {0}", tabletId)).Wait();
                 databaseAsync.ExecuteAsync(string.Format("DELETE FROM PlayTablet_PlayCard WHERE TabletId = {0}", tabletId)).Wait();
-                playCardCacheValid = false;
+                playTabletCacheValid = false;
             }
             catch (Exception e)
             {

@@ -157,11 +157,11 @@ namespace Loteria.Droid
 
 		public class InterstitialAdListener : AdListener
 		{
-			private readonly InterstitialAd adView_ad;
+			private readonly InterstitialAd interstitialAd;
 
 			public InterstitialAdListener(InterstitialAd ad) : base()
 			{
-				adView_ad = ad;
+				interstitialAd = ad;
 			}
 
 			public override void OnAdLoaded()
