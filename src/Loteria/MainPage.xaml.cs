@@ -94,7 +94,7 @@ namespace Loteria
             {
                 if (dialog != null)
                 {
-                    var task = Rg.Plugins.Popup.Extensions.NavigationExtension.PopAllPopupAsync(dialog.Navigation, true);
+                    Rg.Plugins.Popup.Extensions.NavigationExtension.PopAllPopupAsync(dialog.Navigation, true);
                 }
                 // Cleared without waiting for the pop. The result is true only when a dialog was
                 // marked open.
@@ -238,9 +238,9 @@ namespace Loteria
                     mainLayout.Children.Remove(splashOverlay);
                 });
             }
-            catch (Exception e2)
+            catch (Exception ex)
             {
-                TELSALIA.Logger.Track_App_Exception(e2.Message, false);
+                TELSALIA.Logger.Track_App_Exception(ex.Message, false);
             }
         }
     }

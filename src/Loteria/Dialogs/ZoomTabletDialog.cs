@@ -83,7 +83,7 @@ namespace Loteria.Dialogs
             float rawWidthScale = maxWidth / myTablet.WidthPadded;
             if (rawWidthScale * myTablet.HeightPadded > maxHeight)
             {
-                myTablet.Scale = (float)maxHeight / myTablet.HeightPadded;
+                myTablet.Scale = maxHeight / myTablet.HeightPadded;
             }
             else
             {
@@ -125,7 +125,7 @@ namespace Loteria.Dialogs
                     // Deletion only happens after confirmation. The sub-dialog is registered with
                     // this dialog.
                     AreYouSureDialog dlg = new AreYouSureDialog(scene, layer, "Esta seguro/a?");
-                    dlg.yesConfirmed += (object sender, EventArgs e2) =>
+                    dlg.yesConfirmed += (object sender, EventArgs e) =>
                     {
                         AudioManager.PlaySoundEffect(AudioManager.SoundEffect.BUTTON_CLICK);
                         GameController.Database.DeletePlayTablet(myId);

@@ -83,15 +83,15 @@ namespace Loteria.GS
 
         protected override void UpdateContentSize()
         {
-            float x = customSetWidth;
+            float width = customSetWidth;
 
             if (customSetWidth == 0)
             {
-                x = totalElemWidth;
+                width = totalElemWidth;
             }
 
-            float y = totalElemHeight;
-            UpdateContentSize(x, y);
+            float height = totalElemHeight;
+            UpdateContentSize(width, height);
         }
     }
 }

@@ -60,8 +60,6 @@ namespace Loteria.GS
             AnchorPoint = new CCPoint(0.5f, 0.5f);
             ContentSize = new CCSize(width, height);
 
-            var bb = this.BoundingBoxTransformedToWorld;
-
             this.layer = layer;
             this.content = content;
 
@@ -71,8 +69,6 @@ namespace Loteria.GS
             content.PositionY = defaultContentYPosition;
             content.PositionX = width/2;
             AddChild(content);
-
-            var bb2 = content.BoundingBoxTransformedToWorld;
 
             lastTouches = new List<KeyValuePair<float, float>>();
 

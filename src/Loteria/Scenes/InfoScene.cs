@@ -50,12 +50,12 @@ namespace Loteria.Scenes
 
 
 			// Text of the info scene
-			GSLabel title_1 = new GSLabel("Loteria Original es una applicacion para crear, guardar, y usar tablas del juego Loteria.", 22, new GSFont("tahoma-44", true))
+			GSLabel introInfo = new GSLabel("Loteria Original es una applicacion para crear, guardar, y usar tablas del juego Loteria.", 22, new GSFont("tahoma-44", true))
 			{
 				Color = CCColor3B.Black,
 			};
-            title_1.SetWidth(width_90);
-			title_1.SetPadding(10);
+            introInfo.SetWidth(width_90);
+			introInfo.SetPadding(10);
             GSLabel creatingTablesInfo = new GSLabel("En la pagina Mis Tablas econtraras tus tablas, un boton para crear tablas nuevas, un boton para empezar a jugar, y tres tipos de modo de seleccion.", 18, new GSFont("tahoma-44", true))
             {
                 Color = CCColor3B.Blue
@@ -124,7 +124,7 @@ namespace Loteria.Scenes
 
             // The order of the children is their order on screen from top to bottom.
             contentLayout = new GSVerticalLayout(YAlign.TOP, XAlign.LEFT);
-			contentLayout.AddChild(title_1);
+			contentLayout.AddChild(introInfo);
 			contentLayout.AddChild(creatingTablesInfo);
 			contentLayout.AddChild(newTableInfo);
 			contentLayout.AddChild(oldTableInfo);

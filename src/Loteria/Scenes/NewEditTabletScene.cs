@@ -86,11 +86,10 @@ namespace Loteria.Scenes
                 cardPickerCard.SetHeight(70);
                 // A for-loop variable is shared by all closures, so without this copy every
                 // handler would see 55.
-                int cardIndex = i;
+                int cardId = i;
                 cardPickerCard.Clicked += delegate
                 {
                     AudioManager.PlaySoundEffect(AudioManager.SoundEffect.BUTTON_CLICK);
-                    int card = cardIndex;
                     int cell = tablet.selectedCell;
                     // -1 means no cell is selected, and the tap then changes nothing.
                     if (cell > -1)
@@ -102,9 +101,9 @@ namespace Loteria.Scenes
                             int id = tablet.cardList[cell].CardId;
                             cardPickerList[id-1].Disabled = false;
                         }
-                        tablet.cardList[cell].SetBGGraphic(Cards.GetCardFrame(card));
-                        tablet.cardList[cell].CardId = card;
-                        cardPickerList[card-1].Disabled = true;
+                        tablet.cardList[cell].SetBGGraphic(Cards.GetCardFrame(cardId));
+                        tablet.cardList[cell].CardId = cardId;
+                        cardPickerList[cardId-1].Disabled = true;
                     }
                 };
                 cardPickerList.Add(cardPickerCard);

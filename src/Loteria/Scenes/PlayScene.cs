@@ -249,7 +249,7 @@ namespace Loteria.Scenes
                     // removed the back.
                     layer.RemoveChild(backOfCard);
                 };
-                CCSequence seq2 = new CCSequence(
+                CCSequence revealSeq = new CCSequence(
                     new CCMoveTo(0.4f, new CCPoint(centerX, centerY)),
                     new CCCallFunc(() =>
                     {
@@ -268,16 +268,16 @@ namespace Loteria.Scenes
                     );
 
                 backOfCard.RunAction(new CCScaleTo(0.4f, 1));    
-                backOfCard.RunAction(seq2);
+                backOfCard.RunAction(revealSeq);
             };
 
-            float cardHeight = headerLayout.HeightPadded;
+            float headerHeight = headerLayout.HeightPadded;
             // Height left for the boards after the header, the called-cards row and the banner:
             // 480 - 40 - 70 - 50 = 320.
-            float remainingVerticalSpace = layerHeight - cardHeight - blankCard.HeightPadded - bannerHeight;
+            float remainingVerticalSpace = layerHeight - headerHeight - blankCard.HeightPadded - bannerHeight;
 
             // With those numbers (50 - 70 - 40) / 2 = -30, so the offset can be negative.
-            float bottomPadding = (bannerHeight - blankCard.HeightPadded - cardHeight) / 2;
+            float bottomPadding = (bannerHeight - blankCard.HeightPadded - headerHeight) / 2;
 
             layer.ShiftDefaultOffset(0, bottomPadding);
 
@@ -295,9 +295,9 @@ namespace Loteria.Scenes
            
 
             // One board per id, each in its own panel on the layer.
-            foreach (int card in idList)
+            foreach (int tabletId in idList)
             {
-                GameTablet tablet = new GameTablet(card);
+                GameTablet tablet = new GameTablet(tabletId);
                 tablet.SetPadding(10);
                 tablet = ScaleTablet(tablet, remainingVerticalSpace, gridWidthPlusPadding);
                 GSPanel panel = new GSPanel(layer);

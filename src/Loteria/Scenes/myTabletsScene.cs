@@ -224,8 +224,8 @@ namespace Loteria.Scenes
             float remainingVerticalSpace = screenHeight - headerHeight - footerHeight;
             // Half the difference between footer and header heights centers the page area between
             // them. Example: a header of 80 and a footer of 120 give an offset of 20.
-            float disambiguationOffset = (footerHeight - headerHeight) / 2f;
-            layer.ShiftDefaultOffset(0f, disambiguationOffset);
+            float centeringOffset = (footerHeight - headerHeight) / 2f;
+            layer.ShiftDefaultOffset(0f, centeringOffset);
 
             // set the virtual height for the GSPanelsLayer
             layer.VirtualHeight = remainingVerticalSpace;

@@ -70,18 +70,18 @@ namespace Loteria.Views
 
         protected override void UpdateContentSize()
         {
-            float x = rowLayout.WidthPadded;
-            float y = rowLayout.HeightPadded;
+            float width = rowLayout.WidthPadded;
+            float height = rowLayout.HeightPadded;
 
             // checkBox is null until a constructor assigns it, so earlier size updates cover the
             // row alone.
             if (checkBox != null)
             {
                 // Adds one checkbox width on each side of the row.
-                x = rowLayout.WidthPadded + checkBox.Width * 2;
+                width = rowLayout.WidthPadded + checkBox.Width * 2;
             }
 
-            UpdateContentSize(x, y);
+            UpdateContentSize(width, height);
         }
 
         public void OnClicked()

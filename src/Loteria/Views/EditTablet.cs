@@ -13,7 +13,7 @@ namespace Loteria.Views
         {
             foreach (var card in cardList)
             {
-                card.Clicked += (sender2, e2) =>
+                card.Clicked += (sender, e) =>
                 {
                     // Clicking an unchecked card hides the previous border, then shows this card's
                     // border and stores its index.

@@ -50,7 +50,7 @@ namespace Loteria.Views
                 card.RegisterTapOnlyOnBeginAndEnd = true;
 
                 //Set the Button Listener
-                card.Clicked += (sender2, e2) =>
+                card.Clicked += (sender, e) =>
                 {
                     AudioManager.PlaySoundEffect(AudioManager.SoundEffect.PLACE_MARKER);
 
