@@ -316,9 +316,9 @@ namespace TELSALIA
 			// text.
 			if (hasLabel == true) 
 			{
-				var label = this.label.Text;
+				var labelText = this.label.Text;
 				this.layout.RemoveChild (this.label);
-				InitLabel (label);
+				InitLabel (labelText);
 			}
 		}
 

@@ -229,12 +229,11 @@ namespace TELSALIA
 
 		public void AddDismissActionButton(GSButton button)
 		{
-			GSDialog dialog = this;
 			// The dialog is captured, so each click dismisses it, and any registered subdialog
 			// first.
 			button.Clicked += new EventHandler ((sender, e) => 
 			{
-				dialog.Dismiss();
+				Dismiss();
 			});
 			AddActionButton(button);
 

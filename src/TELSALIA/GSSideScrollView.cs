@@ -416,17 +416,17 @@ namespace TELSALIA
                             // Deceleration by speed: above 1500 it is 500, above 1000 it is 1000,
                             // above 500 it is 1500, otherwise 500. Example: 1200 px/s with 1000
                             // px/s² stops in 1.2 s.
-                            float absAcceleration = Math.Abs(velocity);
+                            float absVelocity = Math.Abs(velocity);
 
-                            if (absAcceleration > 1500)
+                            if (absVelocity > 1500)
                             {
                                 deceleration = decelerationConstant;
                             }
-                            else if (absAcceleration > 1000)
+                            else if (absVelocity > 1000)
                             {
                                 deceleration = decelerationConstant * 2f;
                             }
-                            else if (absAcceleration > 500)
+                            else if (absVelocity > 500)
                             {
                                 deceleration = decelerationConstant * 3f;
                             }
@@ -568,7 +568,7 @@ namespace TELSALIA
 			// Above 200 the content snaps to fully opaque, and the position effects are reapplied.
 			if (val > 200) {
 				if (content.Opacity != 255) {
-					content.Opacity = (byte)255;
+					content.Opacity = 255;
 					ApplyItemAffectBasedOnPosition ();
 				}
 			} else {

@@ -62,7 +62,7 @@ namespace TELSALIA {
 			middleHalfHeight = middleHalfHeight / 2;
 			if (first != null) {
 				float firstY = this.PositionY + middleHalfHeight - first.ScaledContentSize.Height / 2;
-				firstY = first.PositionY = firstY;
+				first.PositionY = firstY;
 			}
 			if (last != null) {
 				float lastY = this.PositionY - middleHalfHeight + last.ScaledContentSize.Height / 2;

@@ -25,14 +25,14 @@ namespace TELSALIA
             // suffix keeps a scale of 1.
             if (isSpriteFont == true)
             {
-                var firstComponent = name.Split('-');
-                if (firstComponent.Length > 1)
+                var nameComponents = name.Split('-');
+                if (nameComponents.Length > 1)
                 {
-                    var lastComponent = firstComponent[firstComponent.Length - 1];
+                    var lastComponent = nameComponents[nameComponents.Length - 1];
                     int spriteFontSize = 1;
                     if (int.TryParse(lastComponent, out spriteFontSize))
                     {
-                        scale = (float)this.size / (float)spriteFontSize;
+                        scale = this.size / (float)spriteFontSize;
                     }
                 }
             }
